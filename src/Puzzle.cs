@@ -1060,7 +1060,7 @@ public class Puzzle : MonoBehaviour
 		yield return new WaitForSeconds(0.3f);
 		m_MainPack.SetActive(false);
 		m_BattlePack.SetActive(true);
-		if(m_Battle.State == Battle.STATE.READY)
+		if(m_Battle.State == Battle.STATE.MARCH)
 		{
 			m_Game.FadeIn(0.5f, new Color(0, 0, 0));
 		}
@@ -1177,7 +1177,7 @@ public class Puzzle : MonoBehaviour
 	 */
 	public void Update()
 	{
-		SoundPlayer.instance.Update();
+		Singleton<SoundPlayer>.instance.Update();
 		// Update order matters. Input is ignored during a fade. The Battle scene's root only
 		// appears some frames after LoadLevelAdditive, so it is looked up lazily. Open dialogs
 		// (select, text) take input before the state handlers do.
@@ -2726,7 +2726,7 @@ public class Puzzle : MonoBehaviour
 	{
 		if(m_bBGM == true)
 		{
-			SoundPlayer.instance.PlayBGM(strName, fTime);
+			Singleton<SoundPlayer>.instance.PlayBGM(strName, fTime);
 		}
 	}
 
@@ -2745,7 +2745,7 @@ public class Puzzle : MonoBehaviour
 	 */
 	public void PauseBgm()
 	{
-		SoundPlayer.instance.PauseBGM();
+		Singleton<SoundPlayer>.instance.PauseBGM();
 	}
 
 	/** 
@@ -2754,7 +2754,7 @@ public class Puzzle : MonoBehaviour
 	 */	
 	public void StopBgm(float fTime)
 	{
-		SoundPlayer.instance.StopBGM(fTime);
+		Singleton<SoundPlayer>.instance.StopBGM(fTime);
 	}
 
 	/** 
@@ -2775,7 +2775,7 @@ public class Puzzle : MonoBehaviour
 	{
 		if(m_bSE == true)
 		{
-			SoundPlayer.instance.PlaySE(strName, bPlay);
+			Singleton<SoundPlayer>.instance.PlaySE(strName, bPlay);
 		}
 	}
 	

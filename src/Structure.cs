@@ -1041,6 +1041,20 @@ public class Topic
     }
   }
 
+  public int TextNum { get { return m_nTextNum; } }
+
+  public int PictureNum { get { return m_nPictureNum; } }
+
+  public TOPIC_TEXT GetText(int nID)
+  {
+    return m_Text[nID];
+  }
+
+  public TOPIC_PICTURE GetPicture(int nID)
+  {
+    return m_Picture[nID];
+  }
+
   // 設定初期化 Text
   private void ResetText(int nID)
   {

@@ -39,6 +39,26 @@ public class Filter{
 		m_nRound = filter.m_nRound;
 	}
 
+	public RECT Area {
+		get { return m_rcArea; }
+	}
+
+	public int Per {
+		get { return m_nPer; }
+	}
+
+	public COLOR AreaColor {
+		get { return m_clrArea; }
+	}
+
+	public bool Bore {
+		get { return m_bBore; }
+	}
+
+	public RECT BoreRect {
+		get { return m_rcBore; }
+	}
+
 	public void Load( BinaryReader br ){
 		m_rcArea = Conv.ReadRect( br );
 		m_nPer = Conv.ReadInt( br );

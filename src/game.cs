@@ -49,6 +49,7 @@ public class Game : MonoBehaviour
 			GUI.color = m_clrFillter;
 			GUI.DrawTexture( new Rect( 0, 0, Screen.width, Screen.height ), m_TextureFillter );
 		}
+		m_Topicer.OnGUI();
 	}
 
 	public void StartTopic( Scene scene ){
