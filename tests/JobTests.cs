@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -48,6 +49,9 @@ public class JobTests
 		Start();
 		Do( Icon( 3 ), "wait 0.3" );
 		Assert.True( Shows( "Help/help_1" ) );
+		// The frame's top left is design point (15, 180): 90 pixels a unit, from the screen's top at y 8.83.
+		Vector2 frame = Find( "Help/help_0" ).transform.position;
+		Assert.Equal( ( 0.17, 6.83 ), ( Math.Round( frame.x, 2 ), Math.Round( frame.y, 2 ) ) );
 		string[] pages = { "Help/help_2", "Help/help_7", "Help/help_9" };
 		foreach( string page in pages ){
 			Do( "tap 3 3", "wait 0.8" );
@@ -185,10 +189,12 @@ public class JobTests
 		Start();
 		ToPuzzle();
 		Printed();
-		Do( GO, "wait 0.1", YES, "wait 33" );
+		// LV 1 eggs lose in the first round: 18 devil AP, 100 damage each.
+		Do( GO, "wait 0.1", YES, "wait 12" );
+		Assert.True( Shows( "Puzzle/result_1" ) );
+		Do( "wait 21" );
 		Assert.Equal( 1800, Main.m_RankTbl[ 0 ].m_nScore );
-		Assert.Equal( 1, Main.m_nPlayNum[ Puzzle.NORMAL ] );
-		Assert.True( Shows( "Puzzle/result_1" ) == false && Shows( "Puzzle/ranking_3" ) );
+		Assert.Equal( ( 1, 1 ), ( Main.m_nPlayNum[ Puzzle.NORMAL ], Main.m_nHeroRank[ Puzzle.NORMAL ] ) );
 		Assert.Equal( new[] { "1,800", "NORMAL", "0" }, Labels.Take( 3 ) );
 		Assert.True( FileController.IsUserFile() );
 		string printed = Printed();

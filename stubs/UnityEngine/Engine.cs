@@ -29,6 +29,7 @@ namespace UnityEngine
 		public static List<(Rect rect, string text, Color color)> Labels = new List<(Rect, string, Color)>();
 		public static List<(Rect rect, Color color)> Fills = new List<(Rect, Color)>();
 		public static bool Quitting { get; internal set; }
+		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		// Starts a new run: every object of the last one is destroyed.
 		public static void Reset( string dataPath, SystemLanguage language, int seed ){
@@ -44,6 +45,7 @@ namespace UnityEngine
 			Fills.Clear();
 			s_strDataPath = dataPath;
 			s_Language = language;
+			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Random.s_Random = new System.Random( seed );
 			Time.time = 0;
 			Time.frameCount = 0;

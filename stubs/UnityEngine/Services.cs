@@ -55,7 +55,7 @@ namespace UnityEngine
 
 		public static string persistentDataPath { get { return Engine.s_strDataPath; } }
 		public static SystemLanguage systemLanguage { get { return Engine.s_Language; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
 
 		// Runs the registered scene builder at the end of the frame.
 		public static void LoadLevelAdditive( string name ){ Engine.s_Loads.Add( name ); }
