@@ -225,8 +225,10 @@ public class RuleTests
 		Do( "wait 2.5" );
 		Assert.Contains( "The number of the starting Thunder has increased!", Labels );
 		// Offline, nothing is sent.
+		Do( "wait 3" );
+		Printed();
 		Engine.Reachability = NetworkReachability.NotReachable;
-		Do( "wait 3", "tap 3 1.4", "wait 0.5" );
+		Do( "tap 3 1.4", "wait 0.5" );
 		Assert.DoesNotContain( "lobi: ChangeNameCallback", Printed() );
 	}
 
