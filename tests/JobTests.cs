@@ -184,9 +184,11 @@ public class JobTests
 		Assert.Null( Board[ 0, 0 ] );
 	}
 
-	[Fact]
-	public void Battle_ScoresSavesRanksSharesAndReturns(){
-		Start();
+	[Theory]
+	[InlineData( SystemLanguage.English, "share: Give damage 1,800", "admob: interstitial shown", "The number of the starting Thunder has increased!" )]
+	[InlineData( SystemLanguage.Japanese, "share: #魔王の卵 でダメージ1,800", "imobile: show full screen", "開始時の雷の数が増えた！" )]
+	public void Battle_ScoresSavesRanksSharesAndReturns( SystemLanguage language, string share, string ad, string thunder ){
+		Start( language );
 		ToPuzzle();
 		Printed();
 		// LV 1 eggs lose in the first round: 18 devil AP, 100 damage each.
@@ -196,17 +198,18 @@ public class JobTests
 		Assert.Equal( 1800, Main.m_RankTbl[ 0 ].m_nScore );
 		Assert.Equal( ( 1, 1 ), ( Main.m_nPlayNum[ Puzzle.NORMAL ], Main.m_nHeroRank[ Puzzle.NORMAL ] ) );
 		Assert.Equal( new[] { "1,800", "NORMAL", "0" }, Labels.Take( 3 ) );
+		Assert.True( Shows( "Puzzle/ranking_3" ) );
 		Assert.True( FileController.IsUserFile() );
 		string printed = Printed();
 		Assert.Contains( "audio: play Bgm/neorock25", printed );
 		Assert.Contains( "audio: stop Bgm/neorock25", printed );
 		Do( "tap 2 0.6", "tap 4 0.6", "tap 2 0.6" );
 		Assert.Equal( 3, Main.m_nAddItem[ (int)Puzzle.ADD.SNS ] );
-		Assert.Contains( "share: Give damage 1,800", Printed() );
+		Assert.Contains( share, Printed() );
 		Do( BATTLE_BACK, "wait 2.5" );
-		Assert.Contains( "admob: interstitial shown", Printed() );
-		Assert.True( Shows( "Puzzle/title_0" ) );
-		Assert.Contains( "The number of the starting Thunder has increased!", Labels );
+		Assert.Contains( ad, Printed() );
+		Assert.True( Shows( language == SystemLanguage.English ? "Puzzle/title_0" : "Puzzle/title_1" ) );
+		Assert.Contains( thunder, Labels );
 	}
 
 	[Fact]
