@@ -34,6 +34,7 @@ public class RuleTests
 		Board[ 0, 1 ].LV = 3;
 		Panel touched = Merge( CYAN, 2, "wait 4", ( 0, 0 ) );
 		Assert.Equal( 4, touched.LV );
+		// Three LV 9 eggs would give 18: the level stops at 10, a boss.
 		Checker();
 		touched = Merge( CYAN, 9, "wait 4", ( 0, 0 ), ( 1, 0 ), ( 2, 0 ) );
 		Assert.Equal( 10, touched.LV );
