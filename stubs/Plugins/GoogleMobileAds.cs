@@ -2,7 +2,6 @@
 // No ad is fetched or shown: an ad loads at once, and a shown interstitial opens and closes at once,
 // raising the events that the game listens to.
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {

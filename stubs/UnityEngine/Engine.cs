@@ -18,7 +18,7 @@ namespace UnityEngine
 		internal static List<GameObject> s_Objects = new List<GameObject>();
 		internal static List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static List<Coroutine> s_Routines = new List<Coroutine>();
-		internal static List<Object> s_Destroy = new List<Object>();
+		internal static List<GameObject> s_Destroy = new List<GameObject>();
 		internal static List<string> s_Loads = new List<string>();
 		internal static Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 		internal static Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
@@ -69,8 +69,8 @@ namespace UnityEngine
 		static void Destroy( GameObject go ){
 			go.m_bDestroyed = true;
 			foreach( Component c in go.m_Components ) c.m_bDestroyed = true;
-			Remove( go );
-			foreach( Transform child in go.transform.m_Children.ToArray() ) Destroy( child.gameObject );
+			s_Objects.Remove( go );
+			foreach( Transform child in go.transform.m_Children ) Destroy( child.gameObject );
 		}
 
 		// Input for the next frame only: a press of button 0 at a screen point, or a key.
@@ -122,16 +122,10 @@ namespace UnityEngine
 				if( IsLive( mb ) ) Call( mb, "OnGUI" );
 			}
 			RunRoutines( true );
-			foreach( Object o in s_Destroy.ToArray() ){
-				GameObject go = o as GameObject;
-				Component c = o as Component;
-				if( go != null ){
-					if( go.transform.parent != null ) go.transform.parent.m_Children.Remove( go.transform );
-					Destroy( go );
-				}else if( c != null ){
-					c.m_bDestroyed = true;
-					c.gameObject.m_Components.Remove( c );
-				}
+			// The scripts destroy game objects only.
+			foreach( GameObject go in s_Destroy.ToArray() ){
+				if( go.transform.parent != null ) go.transform.parent.m_Children.Remove( go.transform );
+				Destroy( go );
 			}
 			s_Destroy.Clear();
 			s_Behaviours.RemoveAll( mb => mb.m_bDestroyed );

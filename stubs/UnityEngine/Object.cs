@@ -22,7 +22,7 @@ namespace UnityEngine
 
 		// Destruction happens at the end of the frame.
 		public static void Destroy( Object obj ){
-			if( obj != null ) Engine.s_Destroy.Add( obj );
+			if( obj != null ) Engine.s_Destroy.Add( (GameObject)obj );
 		}
 
 		public static Object Instantiate( Object original, Vector3 position, Quaternion rotation ){
@@ -85,11 +85,11 @@ namespace UnityEngine
 			}
 		}
 
-		// Calls the method of that name, private or not, on each behaviour that has one.
+		// Calls the method of that name, private or not, with the value on each behaviour that has one.
 		public void SendMessage( string methodName, object value ){
 			foreach( Component c in m_Components.ToArray() ){
 				System.Reflection.MethodInfo m = c.GetType().GetMethod( methodName, Engine.ANY );
-				if( m != null ) Engine.Invoke( c, m, m.GetParameters().Length == 0 ? null : new object[] { value } );
+				if( m != null ) Engine.Invoke( c, m, new object[] { value } );
 			}
 		}
 
