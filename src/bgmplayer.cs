@@ -83,11 +83,11 @@ public class BGMPlayer
   }
 
   /*
-   * 音量をfadeTime秒でchangeにする。
+   * 音量をfadeTime秒でchangeにする。止めるフェード中（止めた後）の曲はそのまま。
    */
   public void changeVolume(float change, float fadeTime)
   {
-    if (audioSource == null)
+    if (audioSource == null || stopAfterFade)
       return;
     Fade(change, fadeTime, false);
   }
@@ -117,7 +117,10 @@ public class BGMPlayer
     {
       fading = false;
       if (stopAfterFade)
+      {
         audioSource.Stop();
+        paused = false;
+      }
     }
   }
 

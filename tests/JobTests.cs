@@ -287,8 +287,10 @@ public class JobTests
 		sound.PlayBGM( "bgm001", 2 );
 		Do( "wait 1" );
 		Assert.Equal( 0.4f, stage.volume, 1 );
+		sound.ChangeVolume( 0.8f, 0.5f );
 		Do( "wait 1.1" );
 		Assert.Contains( "audio: stop Bgm/lastboss01", Printed() );
+		Assert.False( stage.isPlaying );
 		sound.StopBGM( 0 );
 		Assert.Contains( "audio: stop Bgm/neorock25", Printed() );
 	}
