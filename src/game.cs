@@ -61,6 +61,7 @@ public class Game : MonoBehaviour
 		m_clrFillter = color;
 
 		//  テクスチャの作成
+		Destroy( m_TextureFillter );
 		m_TextureFillter = new Texture2D( 1, 1, TextureFormat.ARGB32, false );
 		m_TextureFillter.SetPixel( 0, 0, m_clrFillter );
 		m_TextureFillter.Apply();
@@ -95,6 +96,7 @@ public class Game : MonoBehaviour
 		m_FadeTime = time;
 		m_StartTime = Time.time;
 
+		Destroy( m_TextureFillter );
 		m_TextureFillter = new Texture2D( 1, 1, TextureFormat.ARGB32, false );
 		m_TextureFillter.SetPixel( 0, 0, color );
 		m_TextureFillter.Apply();
@@ -116,6 +118,7 @@ public class Game : MonoBehaviour
 		m_FadeTime = time;
 		m_StartTime = Time.time;
 
+		Destroy( m_TextureFillter );
 		m_TextureFillter = new Texture2D( 1, 1, TextureFormat.ARGB32, false );
 		m_TextureFillter.SetPixel( 0, 0, color );
 		m_TextureFillter.Apply();

@@ -20,9 +20,10 @@ namespace UnityEngine
 		}
 		public static bool operator !=( Object a, Object b ){ return !( a == b ); }
 
-		// Destruction happens at the end of the frame.
+		// A game object goes at the end of the frame; any other object, such as a texture, at once.
 		public static void Destroy( Object obj ){
-			if( obj != null ) Engine.s_Destroy.Add( (GameObject)obj );
+			if( obj is GameObject ) Engine.s_Destroy.Add( (GameObject)obj );
+			else if( obj != null ) obj.m_bDestroyed = true;
 		}
 
 		public static Object Instantiate( Object original, Vector3 position, Quaternion rotation ){
