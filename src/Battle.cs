@@ -261,7 +261,7 @@ public class Battle : MonoBehaviour
 		
 		// Language 1 uses i-mobile ads and all other languages use AdMob. ShowInterstitial and
 		// PlayBattle branch the same way.
-		if(m_Puzzle.Lang == 1){
+		if(m_Puzzle.Lang == Puzzle.JAPANESE){
 			IMobileSdkAdsUnityPlugin.registerFullScreen(IMOBILE_INTERSTITIAL_PID, IMOBILE_INTERSTITIAL_MID, IMOBILE_INTERSTITIAL_SID);
 			IMobileSdkAdsUnityPlugin.addObserver(gameObject.name);
 			IMobileSdkAdsUnityPlugin.start(IMOBILE_INTERSTITIAL_SID);
@@ -278,7 +278,7 @@ public class Battle : MonoBehaviour
 	//====================================================
 	public void ShowInterstitial()
 	{
-		if(m_Puzzle.Lang == 1){
+		if(m_Puzzle.Lang == Puzzle.JAPANESE){
 			IMobileSdkAdsUnityPlugin.show(IMOBILE_INTERSTITIAL_SID);
 		}else{
 			ShowAdInterstitial();
@@ -458,7 +458,7 @@ public class Battle : MonoBehaviour
 		m_strText[0] = "Herd of brave men approaching\nthe Satan’s Castle.";
 		m_strText[1] = "Fight off the brutal invaders\nby creating monsters.";
 		m_strText[2] = "Unit eggs of the same color and\ncreate powerful monsters.";
-		if(m_Puzzle.Lang == 1){
+		if(m_Puzzle.Lang == Puzzle.JAPANESE){
 			m_strText[0] = "魔王城に迫る勇者の群れ";
 			m_strText[1] = "この残虐なる侵略者を\n魔物を産み出し撃退させよう";
 			m_strText[2] = "同じ色の卵を合体させて\n強力な魔物を誕生させるのだ";
@@ -705,7 +705,7 @@ public class Battle : MonoBehaviour
 		m_Game.FadeOut(0.5f, new Color(0f, 0f, 0f));
 		// On the AdMob path a fresh interstitial is loaded during the fade, so one may be ready by
 		// the time the ranking screen appears.
-		if(m_Puzzle.Lang != 1){
+		if(m_Puzzle.Lang != Puzzle.JAPANESE){
 			ReloadAdInterstitial();
 		}
 		yield return new WaitForSeconds(1.0f);
@@ -870,7 +870,7 @@ public class Battle : MonoBehaviour
 			m_Result.GetComponent<SpriteRenderer>().sprite = m_sptResult[0];
 		}else if(m_bLose){
 			m_Result.GetComponent<SpriteRenderer>().sprite = m_sptResult[1];
-		}else if(m_Puzzle.Lang == 1){
+		}else if(m_Puzzle.Lang == Puzzle.JAPANESE){
 			m_Result.GetComponent<SpriteRenderer>().sprite = m_sptResult[2];
 		}else{
 			m_Result.GetComponent<SpriteRenderer>().sprite = m_sptResult[3];
@@ -882,7 +882,7 @@ public class Battle : MonoBehaviour
 		//ダメージ計算
 
 		string[] strBonus = { "Winning turn bonus", "Brave rank bonus", "Difficulty bonus" };
-		if(m_Puzzle.Lang == 1){
+		if(m_Puzzle.Lang == Puzzle.JAPANESE){
 			strBonus[0] = "勝利ターンボーナス";
 			strBonus[1] = "勇者ランクボーナス";
 			strBonus[2] = "難易度ボーナス";
@@ -905,7 +905,7 @@ public class Battle : MonoBehaviour
 			nBonus[1] = 100 + (m_Puzzle.m_nHeroRank[m_Puzzle.Mode] - 1) * 50;
 		}
 		nBonus[2] = 100;
-		if(m_Puzzle.Mode == 1){
+		if(m_Puzzle.Mode == Puzzle.HARD){
 			nBonus[2] = 300;
 		}
 		
@@ -970,13 +970,13 @@ public class Battle : MonoBehaviour
 			}
 			if(m_Puzzle.m_nHeroRank[m_Puzzle.Mode] == 5){
 				// Each rank-5 reward flag, one per mode, fires the thunder effect only once.
-				if(m_Puzzle.Mode == 0 && m_Puzzle.m_nAddItem[3] == 0){
+				if(m_Puzzle.Mode == Puzzle.NORMAL && m_Puzzle.m_nAddItem[(int)Puzzle.ADD.NORMAL_RANK5] == 0){
 					m_bThunder = true;
-					m_Puzzle.m_nAddItem[3] = 1;
+					m_Puzzle.m_nAddItem[(int)Puzzle.ADD.NORMAL_RANK5] = 1;
 				}
-				if(m_Puzzle.Mode == 1 && m_Puzzle.m_nAddItem[4] == 0){
+				if(m_Puzzle.Mode == Puzzle.HARD && m_Puzzle.m_nAddItem[(int)Puzzle.ADD.HARD_RANK5] == 0){
 					m_bThunder = true;
-					m_Puzzle.m_nAddItem[4] = 1;
+					m_Puzzle.m_nAddItem[(int)Puzzle.ADD.HARD_RANK5] = 1;
 				}
 			}
 			// A win raises the hero rank for this mode, capped at 5, the largest grid CreateHeroPT
@@ -1065,17 +1065,17 @@ public class Battle : MonoBehaviour
 				return;
 			}
 			if(hitObjects.gameObject.name == "ShareImage" || hitObjects.gameObject.name == "ShareImage2"){
-				m_Puzzle.m_nAddItem[1]++;
+				m_Puzzle.m_nAddItem[(int)Puzzle.ADD.SNS]++;
 				// The third share sets off the one-off thunder reward. Later shares go past 3 and
 				// never match again.
-				if(m_Puzzle.m_nAddItem[1] == 3){
+				if(m_Puzzle.m_nAddItem[(int)Puzzle.ADD.SNS] == 3){
 					m_bThunder = true;
-					m_nThunderMode = 2;	//Eggs Blue
+					m_nThunderMode = Puzzle.BOTH;
 				}
 				string strDamage = m_nTotalDamage.ToString("N0");
 				string strScore = m_Puzzle.m_RankTbl[0].m_nScore.ToString("N0");
 				string strSS = "Give damage " + strDamage + " with a Satan Eggs! Maximum damage " + strScore + ".";
-				if(m_Puzzle.Lang == 1){
+				if(m_Puzzle.Lang == Puzzle.JAPANESE){
 					strSS = "#魔王の卵 でダメージ" + strDamage + "を与える！ 最高ダメージ" + strScore + "。";
 				}
 				string strURL = "https://play.google.com/store/apps/details?id=com.example.SatanEggs";

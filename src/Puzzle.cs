@@ -1148,11 +1148,11 @@ public class Puzzle : MonoBehaviour
 		{
 			nNum = 3;
 		}
-		if(m_nMode == 0 && m_nAddItem[(int)ADD.NORMAL_RANK5] > 0)
+		if(m_nMode == NORMAL && m_nAddItem[(int)ADD.NORMAL_RANK5] > 0)
 		{
 			nNum = 4;
 		}
-		if(m_nMode == 1 && m_nAddItem[(int)ADD.HARD_RANK5] > 0)
+		if(m_nMode == HARD && m_nAddItem[(int)ADD.HARD_RANK5] > 0)
 		{
 			nNum = 4;
 		}
