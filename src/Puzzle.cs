@@ -124,7 +124,7 @@ public class Puzzle : MonoBehaviour
 	private Sprite[] 		m_sptHelp;
 	private Sprite[][] 		m_sptTopic;
 	// game
-	private Panel[,]		m_Board = new Panel[6, 6];
+	private Panel[,]		m_Board = new Panel[PANEL_CY, PANEL_CX];
 	private Panel[]		m_NextPanel = new Panel[3];
 	private bool 			m_bHit;
 	private Point 			m_ptTouch;
@@ -1085,9 +1085,9 @@ public class Puzzle : MonoBehaviour
 		m_Enemy.GetComponent<SpriteRenderer>().enabled = false;
 		m_bSelect = false;
 		m_nSel = -1;
-		for(int x = 0; x < 6; x++)
+		for(int x = 0; x < PANEL_CX; x++)
 		{
-			for(int y = 0; y < 6; y++)
+			for(int y = 0; y < PANEL_CY; y++)
 			{
 				m_Board[x, y] = null;
 			}
@@ -2108,7 +2108,7 @@ public class Puzzle : MonoBehaviour
 		// The game is over once any egg in the top row (row 5) rests at y 7.2 or higher. This
 		// needs a full top row, so it is only called after CreatePanel reports the board full.
 		float py = 0;
-		for(int x = 0; x < 6; x++)
+		for(int x = 0; x < PANEL_CX; x++)
 		{
 			C.ASSERT(m_Board[5, x] != null);
 			Vector2 obj = m_Board[5, x].GameObject.transform.position;
@@ -2627,9 +2627,9 @@ public class Puzzle : MonoBehaviour
 		// steps above 10, so LV 15 becomes 10 + 5 * 2 = 20.
 		for(int i = 1; i <= 30; i++)
 		{
-			for(int x = 0; x < 6; x++)
+			for(int x = 0; x < PANEL_CX; x++)
 			{
-				for(int y = 0; y < 6; y++)
+				for(int y = 0; y < PANEL_CY; y++)
 				{
 					if(m_Board[x, y] == null)
 					{
@@ -2869,9 +2869,9 @@ public class Puzzle : MonoBehaviour
 				}
 			}
 		}
-		for(int y = 0; y < 6; y++)
+		for(int y = 0; y < PANEL_CY; y++)
 		{
-			for(int x = 0; x < 6; x++)
+			for(int x = 0; x < PANEL_CX; x++)
 			{
 				if(m_Board[y, x] != null)
 				{
@@ -3041,9 +3041,9 @@ public class Puzzle : MonoBehaviour
 			return;
 		}
 		GameObject obj = c.gameObject;
-		for(int x = 0; x < 6; x++)
+		for(int x = 0; x < PANEL_CX; x++)
 		{
-			for(int y = 0; y < 6; y++)
+			for(int y = 0; y < PANEL_CY; y++)
 			{
 				// Star eggs cannot be touched to start a merge.
 				if(m_Board[y, x] != null && m_Board[y, x].GameObject == obj)
@@ -3158,9 +3158,9 @@ public class Puzzle : MonoBehaviour
 		
 		for(int lv = 30; lv > 10; lv--)
 		{
-			for(int i = 0; i < 6; i++)
+			for(int i = 0; i < PANEL_CY; i++)
 			{
-				for(int j = 0; j < 6; j++)
+				for(int j = 0; j < PANEL_CX; j++)
 				{
 					C.ASSERT(m_Board[i, j] != null);
 					if(lv != m_Board[i, j].LV)
@@ -3169,12 +3169,12 @@ public class Puzzle : MonoBehaviour
 					}
 					// Cells before n already hold a placed high-level egg and must not be moved
 					// again.
-					if(j + i * 6 < n)
+					if(j + i * PANEL_CX < n)
 					{
 						continue;
 					}
-					int x = n % 6;
-					int y = n / 6;
+					int x = n % PANEL_CX;
+					int y = n / PANEL_CX;
 					pan = m_Board[i, j];
 					// A swap exchanges both the array entries and the world positions, so what is
 					// shown matches the board.
@@ -3193,10 +3193,10 @@ public class Puzzle : MonoBehaviour
 		{
 			int nIndex1 = UnityEngine.Random.Range(n, 36);
 			int nIndex2 = UnityEngine.Random.Range(n, 36);
-			pt1.x = nIndex1 % 6;
-			pt1.y = nIndex1 / 6;
-			pt2.x = nIndex2 % 6;
-			pt2.y = nIndex2 / 6;
+			pt1.x = nIndex1 % PANEL_CX;
+			pt1.y = nIndex1 / PANEL_CX;
+			pt2.x = nIndex2 % PANEL_CX;
+			pt2.y = nIndex2 / PANEL_CX;
 			pan = m_Board[pt1.y, pt1.x];
 			tempPos = m_Board[pt2.y, pt2.x].GameObject.transform.position;
 			m_Board[pt1.y, pt1.x] = m_Board[pt2.y, pt2.x];
@@ -3216,8 +3216,8 @@ public class Puzzle : MonoBehaviour
 		m_BombList.Clear();
 		while(true)
 		{
-			int x = UnityEngine.Random.Range(0, 6);
-			int y = UnityEngine.Random.Range(0, 6);
+			int x = UnityEngine.Random.Range(0, PANEL_CX);
+			int y = UnityEngine.Random.Range(0, PANEL_CY);
 			bool bAdd = true;
 			for(int i = 0; i < m_BombList.Count; i++)
 			{
@@ -3243,9 +3243,9 @@ public class Puzzle : MonoBehaviour
 	 */
 	private void SearchPanel()
 	{
-		for(int x = 0; x < 6; x++)
+		for(int x = 0; x < PANEL_CX; x++)
 		{
-			for(int y = 0; y < 6; y++)
+			for(int y = 0; y < PANEL_CY; y++)
 			{
 				if(m_Board[y, x] == null)
 				{
@@ -3264,7 +3264,7 @@ public class Puzzle : MonoBehaviour
 	private bool SearchNextPanel(int x, int y)
 	{
 		// 枠
-		if(x < 0 || x >= 6 || y < 0 || y >= 6)
+		if(x < 0 || x >= PANEL_CX || y < 0 || y >= PANEL_CY)
 		{
 			// Out-of-range neighbours end the flood fill. The board must be full at this point,
 			// because m_Board[y, x] is read without a null check.
@@ -3300,9 +3300,9 @@ public class Puzzle : MonoBehaviour
 		int nCount = 0;
 		int nSum = 0;
 		m_nMaxLV = 1;
-		for(int x = 0; x < 6; x++)
+		for(int x = 0; x < PANEL_CX; x++)
 		{
-			for(int y = 0; y < 6; y++)
+			for(int y = 0; y < PANEL_CY; y++)
 			{
 				if(m_Board[y, x] == null)
 				{
@@ -3417,13 +3417,13 @@ public class Puzzle : MonoBehaviour
 		// Moves each gap's nearest higher egg down, working in array terms only. Row 0 is the
 		// bottom row. Rows are filled from the bottom up, so one pass per column leaves no gaps
 		// below any egg.
-		for(int x = 0; x < 6; x++)
+		for(int x = 0; x < PANEL_CX; x++)
 		{
-			for(int y = 0; y < 6; y++)
+			for(int y = 0; y < PANEL_CY; y++)
 			{
 				if(m_Board[y, x] == null)
 				{
-					for(int i = y + 1; i < 6; i++)
+					for(int i = y + 1; i < PANEL_CY; i++)
 					{
 						if(m_Board[i, x] != null)
 						{
@@ -3444,9 +3444,9 @@ public class Puzzle : MonoBehaviour
 
 	private void SetGravity(bool flag)
 	{
-		for(int x = 0; x < 6; x++)
+		for(int x = 0; x < PANEL_CX; x++)
 		{
-			for(int y = 0; y < 6; y++)
+			for(int y = 0; y < PANEL_CY; y++)
 			{
 				if(m_Board[y, x] == null)
 				{
@@ -3477,9 +3477,9 @@ public class Puzzle : MonoBehaviour
 		// Returns true only when no non-star egg has an orthogonal neighbour of the same type,
 		// meaning no further merge is possible. Every cell must be filled, or the ASSERT and the
 		// neighbour lookups fail.
-		for(int y = 0; y < 6; y++)
+		for(int y = 0; y < PANEL_CY; y++)
 		{
-			for(int x = 0; x < 6; x++)
+			for(int x = 0; x < PANEL_CX; x++)
 			{
 				C.ASSERT(m_Board[y, x] != null);
 				int nType = m_Board[y, x].Type;
@@ -3514,7 +3514,7 @@ public class Puzzle : MonoBehaviour
 	private bool CheckPanel(int x, int y, int nType)
 	{
 		// 枠
-		if(x < 0 || x >= 6 || y < 0 || y >= 6)
+		if(x < 0 || x >= PANEL_CX || y < 0 || y >= PANEL_CY)
 		{
 			return false;
 		}
