@@ -1273,7 +1273,7 @@ Debug.Log("");
 		m_TextGUI.Text = m_strText[0];
 		m_TextGUI.SetAreaRight(420, 97, 46, m_styleText);
 		m_Damage.SetNum(nLv * 100, new Vector2(4.2f, 5.50f), new Vector2(0.4f, 0.6f), 2);
-		m_Damage.SetOrder(CHARA_CX);
+		m_Damage.SetOrder(30);
 		m_Damage.SetMove(0.6f, 1.0f);
 		if(bOverKill){
 			m_OverKill.GetComponent<SpriteRenderer>().enabled = true;
@@ -1585,9 +1585,9 @@ Debug.Log("");
 		int nIDRed = 0;
 		int nIDBlue = 0;
 		
-		float[] fRate = new float[10];
-		Vector2[] scale = new Vector2[10];
-		for(int i = 0; i < 10; i++){
+		float[] fRate = new float[MAX_SET_NUM];
+		Vector2[] scale = new Vector2[MAX_SET_NUM];
+		for(int i = 0; i < MAX_SET_NUM; i++){
 			// Units further down a column, at larger j, are drawn up to 20% larger as a depth cue.
 			// Only indices below nSetNum are used, so j must stay under 10.
 			fRate[i] = 1 + 0.2f * ((float)i / (float)nSetNum);
@@ -1610,7 +1610,7 @@ Debug.Log("");
 				x = posT.x + (posB.x - posT.x) * fDiff;
 				y = posT.y + (posB.y - posT.y) * fDiff;
 
-				Pawn pawn = new Pawn(this, 0);
+				Pawn pawn = new Pawn(this, HERO);
 				GameObject go = new GameObject("Hero");
 				go.transform.parent = m_HeroPT.transform;
 				// Random.Range with int bounds excludes the maximum, so this is always 0 and every
@@ -1678,9 +1678,9 @@ Debug.Log("");
 		x = rightup.x;
 		int nSet = nSetNum;
 		float fSpace0 = fSpace;
-		float[] fRate = new float[10];
-		Vector2[] scale = new Vector2[10];
-		for(int i = 0; i < 10; i++){
+		float[] fRate = new float[MAX_SET_NUM];
+		Vector2[] scale = new Vector2[MAX_SET_NUM];
+		for(int i = 0; i < MAX_SET_NUM; i++){
 			fRate[i] = 1 + 0.2f * ((float)i / (float)nSetNum2);
 			scale[i] = new Vector2(fRate[i], fRate[i]);
 		}

@@ -105,7 +105,7 @@ public class Puzzle : MonoBehaviour
 	private GameObject[]	m_Icon = new GameObject[5];
 	private GameObject[]	m_Ranking = new GameObject[7];
 	private GameObject[] 	m_Help = new GameObject[10];
-	private GameObject[]	m_Target = new GameObject[5];
+	private GameObject[]	m_Target = new GameObject[MAX_BOMB_PANEL];
 	private GameObject[]	m_Bonus = new GameObject[6];
 	private GameObject[] 	m_SelPanel = new GameObject[4];
 	private GameObject 		m_Prefab;
@@ -376,7 +376,7 @@ public class Puzzle : MonoBehaviour
 			m_NextPanel[i] = null;
 		}
 		Sprite pekeSpt = Resources.Load <Sprite>("Puzzle/peke");
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < MAX_BOMB_PANEL; i++)
 		{
 			m_Target[i] = new GameObject("Target");
 			C.SetObject(m_Target[i], pekeSpt, 0, 0, 8);
@@ -1119,7 +1119,7 @@ public class Puzzle : MonoBehaviour
 			m_Wall[i].GetComponent<Collider2D>().enabled = true;
 		}
 		Vector2 vtScale = new Vector2(1, 1);
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < MAX_BOMB_PANEL; i++)
 		{
 			C.SetScale(m_Target[i], vtScale);
 		}
@@ -1513,7 +1513,7 @@ public class Puzzle : MonoBehaviour
 			m_State = STATE.BATTLE;
 			m_Battle.March();
 			m_bStartBattle = true;
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < MAX_BOMB_PANEL; i++)
 			{
 				m_Target[i].GetComponent<SpriteRenderer>().enabled = false;
 			}
@@ -2319,7 +2319,7 @@ public class Puzzle : MonoBehaviour
 			{
 				return;
 			}
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < MAX_BOMB_PANEL; i++)
 			{
 				m_Target[i].GetComponent<SpriteRenderer>().enabled = false;
 			}
@@ -2639,7 +2639,7 @@ public class Puzzle : MonoBehaviour
 					{
 						continue;
 					}
-					Pawn pawn = new Pawn(m_Battle, 1);
+					Pawn pawn = new Pawn(m_Battle, Battle.DEVIL);
 					GameObject enemyGo = new GameObject("Devil");
 					enemyGo.transform.parent = parent.transform;
 					if(i < 10)
@@ -2679,7 +2679,7 @@ public class Puzzle : MonoBehaviour
 			int[] nLVTbl = { 23, 22, 21, 20, 20, 20, 19, 19, 19, 18, 18, 18, 17, 17, 16 };
 			for(int i = 0; i < 36; i++)
 			{
-				Pawn pawn = new Pawn(m_Battle, 1);
+				Pawn pawn = new Pawn(m_Battle, Battle.DEVIL);
 				GameObject enemyGo = new GameObject("Devil");
 				enemyGo.transform.parent = parent.transform;
 				if(i >= 36 - nLVTbl.Length)
