@@ -510,7 +510,7 @@ public class Battle : MonoBehaviour
 			Vector3 touchPos = Input.mousePosition;
 			touchPos.z = 10;
 			Vector2 worldPoint = Camera.main.ScreenToWorldPoint(touchPos);
-			Collider2D hitObjects = Physics2D.OverlapPoint((Vector2)worldPoint);
+			Collider2D hitObjects = Physics2D.OverlapPoint(worldPoint);
 			if(hitObjects){
 				if(hitObjects.gameObject.name == "Skip"){
 					m_nText = -1;

@@ -1490,7 +1490,7 @@ public class Puzzle : MonoBehaviour
 		bool bPlay = false;
 		if(Input.GetMouseButtonDown(0) == true)
 		{
-			Vector2 point = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector2 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			Vector2 posMode = m_Normal.transform.position;
 			// The mode buttons are hit-tested as 3.34 by 0.96 boxes around their centres, not
 			// through colliders.
@@ -3116,8 +3116,7 @@ public class Puzzle : MonoBehaviour
 			}
 		}
 		Vector2 pos2 = m_Back.transform.position;
-		// The Back button's width uses INIT_ALPHA, which is 0.9, as a size value.
-		if(pos.x >= pos2.x && pos.x <= pos2.x + INIT_ALPHA &&
+		if(pos.x >= pos2.x && pos.x <= pos2.x + 0.9f &&
 			pos.y >= pos2.y - 0.6f && pos.y <= pos2.y)
 		{
 			m_SelType = TYPE.BACK;

@@ -920,7 +920,7 @@ public class TextGUI
     if (m_strText == null)
       m_rcArea = new Rect(pt.x, pt.y, 0, style.fontSize);
     else
-      m_rcArea = new Rect(pt.x, pt.y, (float)C.GetTextExtent(style, m_strText).cx, style.fontSize);
+      m_rcArea = new Rect(pt.x, pt.y, C.GetTextExtent(style, m_strText).cx, style.fontSize);
   }
 
 
