@@ -15,7 +15,7 @@ public class Filter{
 
 	public Filter(){
 		// Default area covers a 540 by 960 screen at 50 percent, filled black.
-		m_rcArea = new RECT(0,0,540,960);
+		m_rcArea = new RECT(0,0,C.DESIGN_CX,C.DESIGN_CY);
 		m_nPer = 50;
 		m_clrArea = new COLOR(0,0,0);
 		m_bBore = false;
