@@ -547,7 +547,7 @@ public class Puzzle : MonoBehaviour
 		m_strEnemy[1][20] = "破壊紳";
 		// After more than 10 plays in either mode, each launch has a 1 in 5 chance of using the
 		// other title music.
-		if(m_nPlayNum[0] > 10 || m_nPlayNum[1] > 10)
+		if(m_nPlayNum[NORMAL] > 10 || m_nPlayNum[HARD] > 10)
 		{
 			if(UnityEngine.Random.Range(0, 5) == 0)
 			{
@@ -891,16 +891,16 @@ public class Puzzle : MonoBehaviour
 		Vector2 pos;
 		pos = C.ConvertWorldPos(pt.x, pt.y);
 		C.SetObject(m_Ranking[nNum++], m_sptHelp[0], pos.x, pos.y, 7, true);
-		float[] nPosY = { 5.8f, 2.0f };
+		float[] fPosY = { 5.8f, 2.0f };
 		for(int i = 0; i < 2; i++)
 		{
 			if(m_nLang == JAPANESE)
 			{
-				C.SetObject(m_Ranking[nNum++], m_sptRanking[6 + i], 0.7f, nPosY[i], 8, true);
+				C.SetObject(m_Ranking[nNum++], m_sptRanking[6 + i], 0.7f, fPosY[i], 8, true);
 			}
 			else
 			{
-				C.SetObject(m_Ranking[nNum++], m_sptRanking[4 + i], 0.7f, nPosY[i], 8, true);
+				C.SetObject(m_Ranking[nNum++], m_sptRanking[4 + i], 0.7f, fPosY[i], 8, true);
 			}
 		}
 		Vector2[] vtFirstPos = {
