@@ -136,7 +136,7 @@ public class NumSPT
 		string s = num.ToString();
 		// A negative number would count "-" as a digit and fail the parse below.
 		m_nDigit = s.Length;
-		C.ASSERT( m_nDigit <= 5 );
+		C.ASSERT( m_nDigit <= MAX_DIGIT );
 
 		Bounds bounds = m_Sprite[ 0 ].bounds;
 		// Scale makes sprite 0 fill one digit cell; every digit assumes the same bounds.
