@@ -1594,7 +1594,7 @@ Debug.Log("");
 			scale[i] = new Vector2(fRate[i], fRate[i]);
 		}
 
-		int nRed;
+		int nID;
 		float x, y;
 		bool bRed = false;
 		for(int i = 0; i < nLineNum; i++){
@@ -1617,10 +1617,10 @@ Debug.Log("");
 				// hero takes the first branch.
 				if(Random.Range(0, 1) == 0){
 					bRed = true;
-					nRed = nIDRed;
+					nID = nIDRed;
 				}else{
 					bRed = false;
-					nRed = CHARA_CX + nIDBlue;
+					nID = CHARA_CX + nIDBlue;
 				}
 
 				// The sorting order follows j, so units lower in a column draw over those above
@@ -1629,7 +1629,7 @@ Debug.Log("");
 				C.SetLocalPosition(go, x, y);
 				C.SetScale(go, scale[j]);
 				pawn.GameObject = go;
-				pawn.ID = nRed;
+				pawn.ID = nID;
 				pawn.Pattern = 4;
 				pawn.LV = HERO_LV;
 				m_HeroList.Add(pawn);
